@@ -1,0 +1,8 @@
+namespace BaseData {
+	/// <summary>
+	/// Implemented by objects that can show a fire effect.
+	/// </summary>
+	interface IFire {
+		void showFire();
+	}
+}
