@@ -13,36 +13,6 @@ namespace Flight
 {
 	public partial class MainForm : System.Windows.Forms.Form
 	{
-		#region メンバー
-
-		/* enum */
-		private enum Level : byte
-		{
-			NORMAL = 0,
-			HARD,
-			VERYHARD
-		}
-		private enum SoundKind
-		{
-			/// <summary>
-			/// The ten members run from CHANNEL_MAX-7 upward, so OK equals CHANNEL_MAX, HIT is
-			/// CHANNEL_MAX+1 and EXP is CHANNEL_MAX+2. Any sound added or reordered shifts every
-			/// value after it.
-			/// </summary>
-			TITLE = CHANNEL_MAX-7,
-			PLAYING,
-			VICTORY,
-			DEFEAT,
-			FIRE,
-			SELECT,
-			SWITCH,
-			OK,
-			HIT,
-			EXP
-		}
-
-		#endregion
-
 		#region 設定画面ループ
 
 		private void Settings_Loop()
@@ -502,8 +472,7 @@ namespace Flight
 				}
 				Application.DoEvents();
 			}
-			// The theme is stopped on channel CHANNEL_MAX, which is also the value of
-			// SoundKind.OK.
+			// The theme is stopped on channel CHANNEL_MAX, where playTheme started it.
 			channel[CHANNEL_MAX].stop();
 		}
 

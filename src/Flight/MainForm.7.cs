@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using Flight.BaseData;
+using BaseData;
 using TrueVision3D;
 using FMOD;
 

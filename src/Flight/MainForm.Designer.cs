@@ -7,7 +7,6 @@ namespace Flight
 
 public partial class MainForm : Form {
 
-    enum Level : byte { NORMAL, HARD, VERYHARD }
     TVActor2[] model = new TVActor2[13];
     int WAIT_FREE_BASE = 140;
     int WAIT_FREE_BOMB_BASE = 100;
@@ -47,6 +46,7 @@ public partial class MainForm : Form {
     BaseData.Explosion[] expl = new BaseData.Explosion[60];
     BaseData.Explosion[] explMini = new BaseData.Explosion[60];
     BaseData.LargeExplosion[] largeExpl = new BaseData.LargeExplosion[60];
+    const float SIZE_EXP = 50.0f; // 爆発ビルボードの大きさ
 
     private BaseData.Fire[] fire = new BaseData.Fire[30];
     private BaseData.Burn[] burn = new BaseData.Burn[30];

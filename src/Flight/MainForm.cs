@@ -745,7 +745,7 @@ namespace Flight
                 {
                     // Skips a friendly that is itself attacking this enemy (index n), so the two
                     // do not lock onto each other head-on.
-                    if ((plane.targetMode != TargetMode.AttackEne || plane.target != n))
+                    if ((plane.targetMode != Eneplane.TargetMode.ENEMY || plane.target != n))
                     {
                         float kyori = MathLibrary.GetDistance3D(
                         p.pos.x, p.pos.y, p.pos.z,
