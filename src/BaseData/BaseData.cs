@@ -279,7 +279,7 @@ namespace BaseData
         //---------------------------
         // 銃設定
         //---------------------------
-        public void makeGun(D3DVECTOR pos, D3DVECTOR rot,bool f)
+        public virtual void makeGun(D3DVECTOR pos, D3DVECTOR rot,bool f)
         {
             bullet[gunIndex].mesh.SetPosition(pos.x, pos.y, pos.z);
             bullet[gunIndex].mesh.SetRotation(rot.x, rot.y, rot.z);
@@ -320,6 +320,13 @@ namespace BaseData
             {
                 gunIndex = 0;
             }
+        }
+
+        // 目標に向けて撃つ（f : 当り判定の有無）
+        public override void makeGun(D3DVECTOR pos, D3DVECTOR tarPos, bool f)
+        {
+            bullet[gunIndex].hitFlg = f;
+            makeGun(pos, tarPos);
         }
     }
 }
