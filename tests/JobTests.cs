@@ -31,10 +31,8 @@ namespace Flight.Tests
 		/// <summary>Clicks through the victory or defeat sequence and the results back to the menu.</summary>
 		void ToMenuThroughResults(int menus)
 		{
-			p.Wait(400, () => p.Click(MouseButtons.Left))
-				.When(() => Player.Background == @"Data\resultsback.png")
-				.Wait(400, () => p.Click(MouseButtons.Left))
-				.When(() => p.Played(MenuTheme) == menus);
+			p.ClickUntil(() => Player.Background == @"Data\resultsback.png")
+				.ClickUntil(() => p.Played(MenuTheme) == menus);
 		}
 
 		[Fact]
@@ -57,13 +55,12 @@ namespace Flight.Tests
 		public void MenuMovesWithTheMouseChoosesWithAClickAndExitEndsTheProgram()
 		{
 			p.InMenu(() => { })
-				.Wait(300, () => p.Move(0, 60))
-				.Wait(100, () => p.Click(MouseButtons.Left))
-				.When(() => Player.Background == @"Data\highscoreback.png", () => p.Click(MouseButtons.Right))
-				.When(() => Player.Background == @"Data\titleback.png", () => p.Move(0, 60))
-				.Wait(100, () => p.Move(0, 60))
-				.Wait(100, () => p.Move(0, 60))
-				.Wait(300, () => p.Click(MouseButtons.Left));
+				.MoveUntil(0, 60, "se8.wav")
+				.ClickUntil(MouseButtons.Left, () => Player.Background == @"Data\highscoreback.png", () => p.Click(MouseButtons.Right))
+				.When(() => Player.Background == @"Data\titleback.png")
+				.MoveUntil(0, 60, "se8.wav")
+				.MoveUntil(0, 60, "se8.wav")
+				.ClickUntil(() => false);
 			p.Run();
 			Assert.Equal(3, p.Played("se8.wav"));
 			Assert.True(p.Form.IsDisposed);
@@ -84,11 +81,9 @@ namespace Flight.Tests
 				Assert.Equal(new[] { 9000, 8000, 7000 }, h[1].highscore);
 				Assert.Equal(new[] { 600, 500, 400 }, h[2].highscore);
 			})
-				.Wait(300, () => p.Move(0, 60))
-				.Wait(100, () => p.Click(MouseButtons.Left))
-				.When(() => Player.Background == @"Data\highscoreback.png")
-				.Wait(400, () => p.Click(MouseButtons.Left))
-				.When(() => Player.Background == @"Data\titleback.png")
+				.MoveUntil(0, 60, "se8.wav")
+				.ClickUntil(() => Player.Background == @"Data\highscoreback.png")
+				.ClickUntil(() => Player.Background == @"Data\titleback.png")
 				.Quit();
 			p.Run();
 		}
@@ -96,24 +91,23 @@ namespace Flight.Tests
 		[Fact]
 		public void SettingsAreChosenWithTheMouseSavedByALeftClickAndReadAtTheNextStart()
 		{
-			Action right = () => p.Move(60, 0), down = () => p.Move(0, 60);
 			p.InMenu(() => { })
-				.Wait(300, down).Wait(100, down).Wait(100, () => p.Click(MouseButtons.Left))
-				.When(() => Player.Background == @"Data\settingsback.png", right)      // 難易度 HARD
-				.Wait(100, down).Wait(100, right)                                         // BGM off
-				.Wait(100, down).Wait(100, right)                                         // 感度 4
-				.Wait(100, down).Wait(100, right)                                         // 800x600
-				.Wait(300, () => p.Click(MouseButtons.Left))
-				.When(() => Player.Background == @"Data\titleback.png", () => {
+				.MoveUntil(0, 60, "se8.wav").MoveUntil(0, 60, "se8.wav")
+				.ClickUntil(() => Player.Background == @"Data\settingsback.png")
+				.MoveUntil(60, 0, "se9.wav")                                  // 難易度 HARD
+				.MoveUntil(0, 60, "se8.wav").MoveUntil(60, 0, "se9.wav")      // BGM off
+				.MoveUntil(0, 60, "se8.wav").MoveUntil(60, 0, "se9.wav")      // 感度 4
+				.MoveUntil(0, 60, "se8.wav").MoveUntil(60, 0, "se9.wav")      // 800x600
+				.ClickUntil(MouseButtons.Left, () => Player.Background == @"Data\titleback.png", () => {
 					Assert.Equal("1,1,3,1", File.ReadAllText("Config.ini"));
 					Assert.Equal(MainForm.Level.HARD, p.Get<MainForm.Level>("level"));
 					Assert.False(Flag("bgmFlg"));
 					Assert.Equal(1.1f, p.Get<float>("sensivity"));
 				})
-				.Wait(300, () => p.Click(MouseButtons.Left))
-				.When(() => Player.Background == @"Data\settingsback.png", () => p.Move(-60, 0))
-				.Wait(100, () => p.Click(MouseButtons.Right))
-				.When(() => Player.Background == @"Data\titleback.png", () => Assert.Equal("1,1,3,1", File.ReadAllText("Config.ini")))
+				.ClickUntil(() => Player.Background == @"Data\settingsback.png")
+				.MoveUntil(-60, 0, "se9.wav")
+				.ClickUntil(MouseButtons.Right, () => Player.Background == @"Data\titleback.png",
+					() => Assert.Equal("1,1,3,1", File.ReadAllText("Config.ini")))
 				.Quit();
 			p.Run();
 
@@ -287,6 +281,7 @@ namespace Flight.Tests
 		[Fact]
 		public void ResultsAddTheAccuracyBonusLessTheLossesAndSaveARankingTotal()
 		{
+			int shown = 0;
 			p.InMenu(() => {
 				p.Set("level", MainForm.Level.HARD);
 				p.Set("score", 20000);
@@ -296,6 +291,7 @@ namespace Flight.Tests
 				p.Set("gameWin", true);
 				p.Set("stage", 6);
 				p.Call("Results_Loop");
+				shown++;
 				HighScore h = p.Get<HighScore[]>("highscore")[1];
 				Assert.Equal(new[] { 24700, 0, 0 }, h.highscore);
 				Assert.Equal(77, h.rate[0]);
@@ -304,10 +300,11 @@ namespace Flight.Tests
 				File.Delete("Highscore.dat");
 				p.Set("score", 2000);
 				p.Call("Results_Loop");
+				shown++;
 				Assert.False(File.Exists("Highscore.dat"));
 			})
-				.Wait(400, () => p.Click(MouseButtons.Left))
-				.Wait(400, () => p.Click(MouseButtons.Left))
+				.ClickUntil(() => shown == 1)
+				.ClickUntil(() => shown == 2)
 				.Quit();
 			p.Run();
 		}
@@ -318,13 +315,12 @@ namespace Flight.Tests
 			int frames = 0;
 			p.InMenu(() => { })
 				.StartGame(() => { })
-				.Wait(400, () => p.Click(MouseButtons.Right))
-				.When(() => Me.cameraMode == 1, () => p.Key(Keys.F12))
+				.ClickUntil(MouseButtons.Right, () => Me.cameraMode == 1, () => p.Key(Keys.F12))
 				.When(() => File.Exists(Path.Combine("Shot", "shot0.bmp")))
-				.Wait(700, () => p.Key(Keys.Tab))
+				.Then(() => p.Key(Keys.Tab))
 				.When(() => p.Played("se7.wav") == 2, () => frames = Me.frame)
 				.Wait(200, () => Assert.Equal(frames, Me.frame))
-				.Wait(300, () => p.Key(Keys.Tab))
+				.Then(() => p.Key(Keys.Tab))
 				.When(() => frames < Me.frame, () => p.Key(Keys.Escape))
 				.When(() => p.Played(MenuTheme) == 2, () => Assert.False(Flag("gameEnd")))
 				.Quit();

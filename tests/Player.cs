@@ -98,6 +98,28 @@ namespace Flight.Tests
 		/// <summary>Waits after the previous step, long enough for the game's loops to count some frames.</summary>
 		public Player Wait(int ms, Action act) { return When(() => ms <= Environment.TickCount - last, act); }
 
+		/// <summary>
+		/// Clicks, one click at a time as the game reads them, until the game shows that it took
+		/// one (screens take clicks only after some frames), then acts.
+		/// </summary>
+		public Player ClickUntil(MouseButtons b, Func<bool> done, Action act)
+		{
+			return When(() => {
+				if (done()) return true;
+				if ((MouseButtons)Input.GetField("Pressed").GetValue(null) == MouseButtons.None) Click(b);
+				return false;
+			}, act);
+		}
+
+		public Player ClickUntil(Func<bool> done) { return ClickUntil(MouseButtons.Left, done, () => { }); }
+
+		/// <summary>Moves the mouse once the previous step is done, then waits for the sound of the screen's answer.</summary>
+		public Player MoveUntil(int dx, int dy, string sound)
+		{
+			int heard = 0;
+			return Then(() => { heard = Played(sound); Move(dx, dy); }).When(() => heard < Played(sound));
+		}
+
 		/// <summary>Clicks through the demo, then acts in the menu.</summary>
 		public Player InMenu(Action act)
 		{
@@ -108,8 +130,7 @@ namespace Flight.Tests
 		/// <summary>From the menu, starts a game and acts once it runs.</summary>
 		public Player StartGame(Action act)
 		{
-			Wait(300, () => Click(MouseButtons.Left));
-			return When(() => InGame, act);
+			return ClickUntil(MouseButtons.Left, () => InGame, act);
 		}
 
 		/// <summary>
