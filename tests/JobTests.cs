@@ -28,6 +28,11 @@ namespace Flight.Tests
 		int Int(string field) { return p.Get<int>(field); }
 		bool Flag(string field) { return p.Get<bool>(field); }
 
+		static int BattleTracks(Player q)
+		{
+			return q.Played(@"Data\Music\") - q.Played(DemoTheme) - q.Played(MenuTheme) - q.Played(VictoryTheme) - q.Played(DefeatTheme);
+		}
+
 		/// <summary>Clicks through the victory or defeat sequence and the results back to the menu.</summary>
 		void ToMenuThroughResults(int menus)
 		{
@@ -117,7 +122,7 @@ namespace Flight.Tests
 				Assert.False(next.Get<bool>("bgmFlg"));
 				Assert.Equal(1.1f, next.Get<float>("sensivity"));
 				Assert.Equal(new System.Drawing.Size(800, 600), next.Form.ClientSize);
-			}).Quit();
+			}).StartGame(() => Assert.Equal(0, BattleTracks(next))).Quit();
 			next.Run();
 		}
 
@@ -133,6 +138,7 @@ namespace Flight.Tests
 					Assert.Equal(24, Int("eneNum"));
 					Assert.Equal(0, Int("bombNum"));
 					Assert.Equal(3, Me.life);
+					Assert.Equal(1, BattleTracks(p));
 					p.KeyDown(Keys.Z);
 				})
 				.When(() => 0 < Int("myShotNum"), () => {

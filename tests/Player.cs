@@ -95,7 +95,7 @@ namespace Flight.Tests
 		public Player When(Func<bool> condition) { return When(condition, () => { }); }
 		public Player Then(Action act) { return When(() => true, act); }
 
-		/// <summary>Waits after the previous step, long enough for the game's loops to count some frames.</summary>
+		/// <summary>Waits this long after the previous step, then acts.</summary>
 		public Player Wait(int ms, Action act) { return When(() => ms <= Environment.TickCount - last, act); }
 
 		/// <summary>
