@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using DxVBLibA;
 using PlaneClass;
 using Xunit;
 
@@ -77,24 +76,17 @@ namespace Flight.Tests
 			Player p = new Player();
 			p.InMenu(() => {
 				Eneplane[] friends = p.Get<Eneplane[]>("frPlane");
-				p.Get<Myplane>("myPlane").pos = At(0, 0, 0);
+				p.Get<Myplane>("myPlane").pos = RuleTests.V(0, 0, 0);
 				friends[3].flg = friends[5].flg = true;
-				friends[3].pos = At(30, 0, 0);
-				friends[5].pos = At(0, 0, 60);
-				Assert.Equal(5, p.Call("bombChkDist", At(0, 0, 40)));
-				Assert.Equal(-2, p.Call("bombChkDist", At(0, 0, -10)));
-				Assert.Equal(5, p.Call("bombChkDist", At(0, 0, 30)));
-				Assert.Equal(-1, p.Call("bombChkDist", At(0, 0, 1000)));
+				friends[3].pos = RuleTests.V(30, 0, 0);
+				friends[5].pos = RuleTests.V(0, 0, 60);
+				Assert.Equal(5, p.Call("bombChkDist", RuleTests.V(0, 0, 40)));
+				Assert.Equal(-2, p.Call("bombChkDist", RuleTests.V(0, 0, -10)));
+				Assert.Equal(5, p.Call("bombChkDist", RuleTests.V(0, 0, 30)));
+				Assert.Equal(-1, p.Call("bombChkDist", RuleTests.V(0, 0, 1000)));
 				friends[3].flg = friends[5].flg = false;
 			}).Quit();
 			p.Run();
-		}
-
-		static D3DVECTOR At(float x, float y, float z)
-		{
-			D3DVECTOR v;
-			v.x = x; v.y = y; v.z = z;
-			return v;
 		}
 	}
 }

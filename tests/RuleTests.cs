@@ -15,7 +15,7 @@ namespace Flight.Tests
 		static readonly TVScene Scene = new TVSceneClass();
 		static readonly DateTime When = new DateTime(2026, 12, 13, 9, 5, 0);
 
-		static D3DVECTOR V(float x, float y, float z)
+		internal static D3DVECTOR V(float x, float y, float z)
 		{
 			D3DVECTOR v;
 			v.x = x; v.y = y; v.z = z;
