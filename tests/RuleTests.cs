@@ -197,11 +197,28 @@ namespace Flight.Tests
 			Assert.True(town.chkBurn());
 		}
 
-		static Eneplane Fighter(int kind, int armor)
+		static Eneplane Fighter(int kind, int armor, float x = 0, float z = 0, float ry = 0)
 		{
 			Eneplane e = new Eneplane(2000, 200, 330, 2000, 640, 480);
-			e.init(Scene.CreateActorTVM("e"), kind, 0, armor, 1, 1.7f, 0.02f, "e", 0, 250, 0, 0, 0, 0, false, null, null, 0);
+			e.init(Scene.CreateActorTVM("e"), kind, 0, armor, 1, 1.7f, 0.02f, "e", x, 250, z, 0, ry, 0, false, null, null, 0);
 			return e;
+		}
+
+		[Fact]
+		public void AFighterBeyondTheFarWallComesBackAndTurnsTheShortWayAcrossPi()
+		{
+			Eneplane e = Fighter(0, 3, 1010, 2600);
+			for (int i = 0; i < 600; i++) {
+				e.chkCollWall();
+				e.controlCenter();
+				e.fly();
+			}
+			Assert.InRange(e.pos.z, 0, 2000);
+			Assert.InRange(e.pos.x, 0, 2000);
+
+			e = Fighter(0, 3, 1000, 1000, 3.0f);
+			e.Control(V(1000 + 100 * (float)Math.Sin(-3.0), 250, 1000 + 100 * (float)Math.Cos(-3.0)));
+			Assert.True(e.rot.y > 3.0f);
 		}
 
 		[Fact]

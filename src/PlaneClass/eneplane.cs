@@ -191,9 +191,10 @@ namespace PlaneClass {
 
 			float x = tarPos.x - pos.x;
 			float z = tarPos.z - pos.z;
-			// ATan2(x, z) gives the yaw with z as the forward axis. The comparison below has no
-			// wrap-around, so near plus or minus pi the plane may turn the long way.
+			// ATan2(x, z) gives the yaw with z as the forward axis, taken within pi of the heading
+			// so the plane turns the short way.
 			float rot_y = MathLibrary.ATan2(x, z);
+			rot_y = rotBef.y + (float)Math.IEEERemainder(rot_y - rotBef.y, 2 * Math.PI);
 
 			if(rot_y > rotBef.y)
 			{
@@ -316,6 +317,7 @@ namespace PlaneClass {
 			float x = wall_center_x - pos.x;
 			float z = wall_center_z - pos.z;
 			float rot_y = MathLibrary.ATan2(x, z);
+			rot_y = rotBef.y + (float)Math.IEEERemainder(rot_y - rotBef.y, 2 * Math.PI);
 
 			if(rot_y > rotBef.y)
 			{
