@@ -53,7 +53,6 @@ namespace FMOD
 		{
 			if (channel == null) channel = new Channel();
 			channel.playing = true;
-			channel.paused = paused;
 			Console.WriteLine("FMOD play " + sound.name);
 			return RESULT.OK;
 		}
@@ -72,20 +71,10 @@ namespace FMOD
 
 	public class Channel
 	{
-		internal bool playing, paused;
-		internal float volume = 1.0f;
+		internal bool playing;
 
-		public RESULT setVolume(float volume)
-		{
-			this.volume = volume;
-			return RESULT.OK;
-		}
-
-		public RESULT setPaused(bool paused)
-		{
-			this.paused = paused;
-			return RESULT.OK;
-		}
+		public RESULT setVolume(float volume) { return RESULT.OK; }
+		public RESULT setPaused(bool paused) { return RESULT.OK; }
 
 		public RESULT stop()
 		{
