@@ -130,7 +130,7 @@ namespace Flight.Tests
 		public void AGameSetsUpStageOneAndThePlayersFireShootsDownAnEnemy()
 		{
 			Eneplane target = null;
-			int shots = 0;
+			int shots = 0, frames = 0;
 			p.InMenu(() => { })
 				.StartGame(() => {
 					Assert.Equal(1, Int("stage"));
@@ -142,9 +142,13 @@ namespace Flight.Tests
 					p.KeyDown(Keys.Z);
 				})
 				.When(() => 0 < Int("myShotNum"), () => {
-					p.KeyUp(Keys.Z);
 					Assert.Contains(p.Get<Gun>("myGun").bullet, b => b.flg);
 					Assert.True(1 <= p.Played("se1.wav"));
+					frames = Me.frame;
+				})
+				.When(() => frames + 39 <= Me.frame, () => {
+					p.KeyUp(Keys.Z);
+					Assert.InRange(Int("myShotNum"), 3, 5);    // 押し続けても GUN_WAIT_BASE_MY ごとに一発
 				})
 				.Wait(400, () => { shots = Int("myShotNum"); p.Press(MouseButtons.Left); })
 				.When(() => shots < Int("myShotNum"), () => {

@@ -410,7 +410,7 @@ namespace Flight
 										if (myChkCollDistBomb(p)){
 											soundEffect(SoundKind.DAMAGE);
 											bool del;
-											if (p.damage(ref myHitNum, out del)){//機銃
+											if (p.damage(out del)){//体当たり
 												deadNum[p.kind]++;
 												addScore(p.kind);//スコア加点
 											}

@@ -14,8 +14,8 @@ namespace Flight
 	{
 		bool myShot(PlaneClass.Myplane p)
 		{
-			if (InputEngine.IsKeyPressed(CONST_TV_KEY.TV_KEY_Z) ||
-				(leftClick != 0 && GUN_WAIT_BASE_MY < p.shotWait)) {
+			if ((InputEngine.IsKeyPressed(CONST_TV_KEY.TV_KEY_Z) || leftClick != 0) &&
+				GUN_WAIT_BASE_MY < p.shotWait) {
 				soundEffect(SoundKind.SHOT);
 				// The bullet starts 10 units ahead of the player plane so it is not spawned inside
 				// the player's own mesh.
@@ -260,6 +260,7 @@ namespace Flight
 
 		private void InitializeComponent()
 		{
+			this.components = new System.ComponentModel.Container();
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MainForm));
 			this.pictureBox1 = new System.Windows.Forms.PictureBox();
 			((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).BeginInit();
@@ -727,9 +728,7 @@ namespace Flight
 
 		void frReinforce()
 		{
-			// A new Random is made on every call; calls close in time can share a seed, so
-			// reinforcements posted back to back may repeat the same kind and skin.
-			Random rand = new Random();
+			Random rand = random;
 			int kind = 0;
 			int skin = 0;
 			

@@ -119,9 +119,7 @@ namespace Flight
 		#region showLargeExp - 大爆発を表示する
 		private void showLargeExp()
 		{
-			// A new Random is created on every call. Calls made within the same clock tick can get
-			// the same seed and therefore the same offsets.
-			Random r = new System.Random();
+			Random r = random;
 			D3DVECTOR pos;
 			pos.x = pos.y = pos.z = 0f;
 			for (int i = 0; i < largeExpl.Length; i++)

@@ -285,7 +285,7 @@ namespace Flight
 
 		private void showBombCrashExp(PlaneClass.Enebomber b)
 		{
-			Random r = new Random();
+			Random r = random;
 			float rand = 0.0f;
 			float x = 0.0f;
 			float y = 0.0f;
@@ -537,8 +537,9 @@ namespace Flight
 						}
 
 						town.render();
-						// Only the smoke moves here. Bullets fired before victory are no longer
-						// advanced.
+						// Only the friendly bullets and the smoke move here. Other bullets fired
+						// before victory are no longer advanced.
+						frGun.fly();
 						smoke.fly();
 						smokeCrash.fly();
 

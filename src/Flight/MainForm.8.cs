@@ -277,11 +277,11 @@ namespace Flight
 			//街
 	        TVActor2 Kassoro = Scene.CreateActorTVM("kassoro");									// メッシュ作成
 			Kassoro.Load(path + "kassoro1.x", "Kassoro", false, true);		    // メッシュロード
-			Kassoro.SetMaterial(Globals.GetMat("Mattown"), -1);
+			Kassoro.SetMaterial(Globals.GetMat("Mat"), -1);
         
 	        TVActor2 Kakunoko = Scene.CreateActorTVM("kakunoko");								// メッシュ作成
 			Kakunoko.Load(path + "kakunoko1.x", "Kakunoko", false, true);		// メッシュロード
-			Kakunoko.SetMaterial(Globals.GetMat("Mattown"), -1);
+			Kakunoko.SetMaterial(Globals.GetMat("Mat"), -1);
         
 	        TVActor2 Kanseto = Scene.CreateActorTVM("kanseto");								// メッシュ作成
 			Kanseto.Load(path + "kanseto1.x", "Kanseto", false, true);		// メッシュロード
@@ -531,7 +531,9 @@ namespace Flight
 			// The FMOD system must exist and be initialised with 32 channels before any sound is
 			// created.
 			result = FMOD.Factory.System_Create(ref FmodSystem);
+			fmodError(result);
 			result = FmodSystem.init(32, INITFLAG.NORMAL, IntPtr.Zero);
+			fmodError(result);
 
 			/* サウンドファイルオブジェクトの配列作成 */
 			for (int i = 0; i < sound.Length; i++)

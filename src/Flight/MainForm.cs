@@ -33,6 +33,7 @@ namespace Flight
         private TVScene Scene;
         private TVInputEngine InputEngine;
         private TVMathLibrary MathLibrary;
+        private Random random = new Random();//乱数（毎回作ると同じ時刻で同じ種になる）
         private TVLightEngine LightEngine;
 
         //プレイヤー飛行機

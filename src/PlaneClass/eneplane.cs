@@ -9,6 +9,9 @@ namespace PlaneClass {
 	/// </summary>
 	public class Eneplane : Plane {
 		private TVMathLibrary MathLibrary;
+		// One generator for every plane, so planes set up or hit in the same clock tick still draw
+		// different values.
+		private static System.Random rnd = new System.Random();
 		public struct Engine {
 			public TVActor2 mesh;
 			public float x;
@@ -49,8 +52,6 @@ namespace PlaneClass {
 			float x, float y, float z, float rx, float ry, float rz,
 			bool engineFlg, TVActor2 me0, TVActor2 me1, float ex
 		) {
-			System.Random rnd = new System.Random();
-
 			flg = true;
 			this.mesh = mesh;
 			this.kind = kind;
@@ -343,8 +344,6 @@ namespace PlaneClass {
 		/// instant removal (flg true, mesh null) and otherwise a spin.
 		/// </summary>
 		public bool damage(out bool flg,out bool flg2) {
-			System.Random rnd = new System.Random();
-
 			flg = flg2 = false;
 
 			// A plane already at zero armor ignores further hits, so a kill is reported only once.
@@ -395,7 +394,6 @@ namespace PlaneClass {
 		/// Same as the other overload, but it also counts the hit into the caller's tally.
 		/// </summary>
 		public bool damage(out bool flg,ref int hit,out bool flg2) {
-			System.Random rnd = new System.Random();
 			flg = flg2 = false;
 
 			if(armor == 0) return false;
